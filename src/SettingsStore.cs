@@ -1,0 +1,44 @@
+using System.Text.Json.Serialization;
+
+namespace Yoink.Core;
+
+public enum AppTheme
+{
+    System,
+    Light,
+    Dark
+}
+
+public enum RecognitionMode
+{
+    Accurate,
+    Fast
+}
+
+public enum RecognitionProvider
+{
+    Local,
+    OpenAI
+}
+
+public sealed class SettingsStore
+{
+    private readonly JsonFileStore<AppSettings> store;
+
+    public SettingsStore(string directory)
+    {
+        // Supplies a fresh AppSettings as the default, and SettingsValidation rules for checking
+        // and repair.
+        store = new JsonFileStore<AppSettings>(StoreFiles.ResolvePath(directory, "settings.json"), () => new AppSettings(), SettingsValidation.Validate, SettingsValidation.Repair);
+        // Re-raises store diagnostics with this instance as sender, so subscribers need not reach
+        // the inner store.
+        store.Diagnostic += (_, diagnostic) => Diagnostic?.Invoke(this, diagnostic);
+    }
+
+    public string FilePath => store.FilePath;
+    public StoreDiagnostic? LastDiagnostic => store.LastDiagnostic;
+    public event EventHandler<StoreDiagnostic>? Diagnostic;
+
+    public Task<AppSettings> LoadAsync() => store.LoadAsync();
+    public Task SaveAsync(AppSettings settings) => store.SaveAsync(settings);
+}
