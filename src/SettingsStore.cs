@@ -21,6 +21,25 @@ public enum RecognitionProvider
     OpenAI
 }
 
+/// <summary>
+/// The user's settings. The defaults pass SettingsValidation, and enums are stored by name.
+/// </summary>
+public sealed class AppSettings
+{
+    [JsonConverter(typeof(JsonStringEnumConverter<AppTheme>))]
+    public AppTheme Theme { get; set; } = AppTheme.System;
+    public string CustomTint { get; set; } = "#0078D4";
+    public bool UseCustomTint { get; set; }
+    public string LanguageTag { get; set; } = "auto";
+    [JsonConverter(typeof(JsonStringEnumConverter<RecognitionMode>))]
+    public RecognitionMode RecognitionMode { get; set; } = RecognitionMode.Accurate;
+    [JsonConverter(typeof(JsonStringEnumConverter<RecognitionProvider>))]
+    public RecognitionProvider RecognitionProvider { get; set; } = RecognitionProvider.Local;
+    public string OpenAiModel { get; set; } = "gpt-4o-mini";
+    public int HistoryLimit { get; set; } = 500;
+    public string CaptureShortcut { get; set; } = "Ctrl+Shift+2";
+}
+
 public sealed class SettingsStore
 {
     private readonly JsonFileStore<AppSettings> store;
