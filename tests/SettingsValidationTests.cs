@@ -1,6 +1,6 @@
 using Yoink.Core;
 
-namespace Yoink.Core.Tests;
+namespace Tests;
 
 public class SettingsValidationTests
 {
