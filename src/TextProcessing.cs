@@ -9,14 +9,14 @@ public static class TextProcessing
         ArgumentNullException.ThrowIfNull(text);
         // CRLF is replaced before lone CR, because the other order would turn each CRLF into two
         // breaks.
-        var line = text.Replace("\r\n", "\n", StringComparison.Ordinal).Replace('\r', '\n').Replace('\u0085', '\n').Replace('\u2028', '\n').Replace('\u2029', '\n');
+        var unifiedText = text.Replace("\r\n", "\n", StringComparison.Ordinal).Replace('\r', '\n').Replace('\u0085', '\n').Replace('\u2028', '\n').Replace('\u2029', '\n');
         // Keeps blank lines inside the text, but drops trailing spaces on each line and whitespace
         // at either end.
-        if (keepLineBreaks) return string.Join('\n', line.Split('\n').Select(l => l.TrimEnd())).Trim();
+        if (keepLineBreaks) return string.Join('\n', unifiedText.Split('\n').Select(l => l.TrimEnd())).Trim();
 
-        var result = new StringBuilder(line.Length);
+        var result = new StringBuilder(unifiedText.Length);
         var pendingSpace = false;
-        foreach (var ch in line)
+        foreach (var ch in unifiedText)
         {
             // Any whitespace run becomes one space. A leading run is dropped and a trailing run is
             // never written, so "  a \n b " gives "a b".
