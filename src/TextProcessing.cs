@@ -39,8 +39,7 @@ public static class TextProcessing
         {
             // Tested on the untrimmed text, so a tab or newline even at the ends rejects it.
             if (char.IsControl(ch) || ch == '\\') return false;
-            var category = char.GetUnicodeCategory(ch);
-            if (category == System.Globalization.UnicodeCategory.Format) return false;
+            if (char.GetUnicodeCategory(ch) == System.Globalization.UnicodeCategory.Format) return false;
         }
 
         var candidate = text.Trim();
